@@ -61,7 +61,7 @@ public class FourCircle : MonoBehaviour, ISpawnable
         // term works out to (2·rand − 1/3)·15, so it falls between −5 and 5.
         if(rand < 0.33333334f)
         {
-            GameObject go = Pooling.instance.GetElement(PowerUpPool.SlowMotion);
+            GameObject go = Pooling.instance.GetElement(PowerUpPool.slowMotionPowerUp);
             go.SetActive(true);
             go.transform.position = transform.position + Vector3.right * 5f + Vector3.up * ((rand - 0.33333334f) * 3f + rand * 3f) * 5f;
         }
