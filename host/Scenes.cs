@@ -367,8 +367,8 @@ public static class Scenes
         spawner.obstaclePrefabs = new[] { RingPrefab(false), RingPrefab(true), ColorLinePrefab(), FourColorLinePrefab(), FourCirclePrefab(), CoinGroupPrefab(false), CoinGroupPrefab(true), SlideRingPrefab(), WormPlanetPrefab() };
         spawner.instancesPerPrefab = 2;
         spawner.firstObstacleDistance = 8;
-        spawner.spacing = 10;
-        spawner.distanceAhead = 25;
+        spawner.spacing = 12;
+        spawner.distanceAhead = 30;
         spawner.recycleDistanceBehind = 4;
         spawner.ringHeight = 2;
         spawner.movingChance = 0.3f;
@@ -496,7 +496,7 @@ public static class Scenes
         go.AddComponent<CoinGroup>();
         for (int i = 0; i < 5; i++)
         {
-            GameObject coin = Node("Coin" + i, go.transform, i - 2, 0);
+            GameObject coin = Node("Coin" + i, go.transform, (i - 2) * 0.8f, 0);
             Trigger(Circle(coin, 0.25f));
             Art(coin, 0.5f);
             CollectCoin collect = coin.AddComponent<CollectCoin>();
@@ -592,7 +592,6 @@ public static class Scenes
         launcher.launch_PS = Particles("LaunchParticles", launcherObject.transform);
         launcher.projSpeed = 6;
         GameObject projectileObject = Node("GLProjectile", launcherObject.transform, -0.3f, 0);
-        projectileObject.SetActive(false);
         Trigger(Circle(projectileObject, 0.2f));
         Art(projectileObject, 0.3f);
         GLProjectile projectile = projectileObject.AddComponent<GLProjectile>();

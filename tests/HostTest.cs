@@ -62,3 +62,51 @@ public abstract class HostTest : IDisposable
         return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
     }
 }
+
+/// <summary>
+/// Starts the endless game from the menu; a test may place the player to reach an obstacle.
+/// </summary>
+public abstract class GameTest : HostTest
+{
+    protected GameTest()
+    {
+        Run("click PlayButton");
+    }
+
+    protected static PlayerController Player
+    {
+        get { return Find("Player").GetComponent<PlayerController>(); }
+    }
+
+    protected static void PlacePlayer(float x, float y)
+    {
+        Player.transform.position = new Vector3(x, y, 0);
+        Player._rb.velocity = Vector2.zero;
+    }
+
+    /// <summary>
+    /// The nearest active T ahead of the player; while there is none, the player jumps to just
+    /// before the last spawned obstacle, as a revive does.
+    /// </summary>
+    protected T Next<T>() where T : Component
+    {
+        for (int i = 0; i < 200; i++)
+        {
+            float x = Player.transform.position.x;
+            T found = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(
+                System.Linq.Enumerable.Where(UnityEngine.Object.FindObjectsOfType<T>(), t => t.transform.position.x > x + 1), t => t.transform.position.x));
+            if (found != null)
+            {
+                return found;
+            }
+            PlacePlayer(SpawnManager.instance.lastDequeuedObject.transform.position.x - 5, 0);
+            Run("wait 0.05");
+        }
+        throw new InvalidOperationException("No " + typeof(T).Name + " spawned");
+    }
+
+    protected static int Score()
+    {
+        return GameManager.instance.GetScore();
+    }
+}
