@@ -115,7 +115,7 @@ public class SpawnManager : MonoBehaviour
             {
                 mover.movesOnAxis = true;
                 mover.startPoint = mover.transform.position;
-                mover.endPoint = mover.transform.position + Vector3.right * ringMoveLength;
+                mover.endPoint = mover.transform.position - Vector3.up * Mathf.Sign(mover.transform.position.y) * ringMoveLength;
                 mover.lineRenderer.enabled = true;
             }
 

@@ -205,4 +205,153 @@ public class GameTests : GameTest
         Run("wait 0.2");
         Assert.True(GameManager.instance.isGameOver());
     }
+
+    [Fact]
+    public void Job19_CombosRaiseTheMultiplierWithTheirEffects()
+    {
+        RectTransform circle = GameManager.instance.circleMultiplierUI.GetComponent<RectTransform>();
+        float circleX = circle.anchoredPosition.x;
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal(2, Score());
+        Assert.Equal("X2", TextOf("Multiplier"));
+        Assert.Equal(new Color(0, 0, 0, 1), Find("FireCombo").GetComponent<Image>().color);
+        Assert.True(Player.smoke.gameObject.activeSelf);
+        Assert.False(Player.fire.gameObject.activeSelf);
+        Assert.Contains(GameManager.instance.ComboTextImages, i => i.gameObject.activeSelf);
+        Assert.True(Camera.main.GetComponent<CameraFollow>().shaking);
+
+        FallThrough(TargetOf(Next<Ring>()));
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal(9, Score());
+        Assert.Equal("X4", TextOf("Multiplier"));
+        Assert.NotEqual(new Color(0, 0, 0, 1), Find("FireCombo").GetComponent<Image>().color);
+        Assert.True(Player.fire.gameObject.activeSelf && Player.sparks.gameObject.activeSelf);
+        Assert.Equal(circleX, circle.anchoredPosition.x);
+
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal("14", TextOf("Score"));
+        Assert.Equal(circleX + 10, circle.anchoredPosition.x);
+    }
+
+    [Fact]
+    public void Job20_OneReviveThroughAnAdThenTheGameOverPanel()
+    {
+        CoinGroup group = Next<CoinGroup>();
+        PlacePlayer(group.transform.position.x - 3, 0);
+        Player._rb.gravityScale = 0;
+        Run("wait 2.2");
+        Player._rb.gravityScale = 1;
+        Ring ring = TargetOf(Next<Ring>());
+        FallThrough(ring.brotherRing);
+        Assert.True(Shown("RevivePanel"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(Shown("SkipButton"));
+        Run("wait 2.6");
+        Assert.True(Shown("SkipButton"));
+        Assert.Equal("2", TextOf("ReviveCounter"));
+
+        float last = SpawnManager.instance.lastDequeuedObject.transform.position.x;
+        string log = Run("click ReviveButton");
+        Assert.Contains("ad rewardedVideo: Finished", log);
+        Assert.True(Shown("ContinuePanel"));
+        Assert.Equal(last - 6, Player.transform.position.x, 1);
+        Assert.Equal(0, Time.timeScale);
+        Run("click ContinueButton");
+        Assert.False(Shown("ContinuePanel"));
+        Assert.Equal(1, Time.timeScale);
+
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Assert.False(Shown("RevivePanel"));
+        Run("wait 1.1");
+        Assert.True(Shown("GameOverPanel"));
+        Run("wait 2.5");
+        Assert.Equal("0", TextOf("GameOverScore"));
+        Assert.Equal("5", TextOf("GameOverCoins"));
+        Assert.Equal("0", TextOf("GameOverBest"));
+        Assert.Equal("DeadSkin0", Find("DeadBodyImage").GetComponent<Image>().sprite.name);
+
+        Run("click DoubleCoinButton", "wait 1.5");
+        Assert.Equal("10", TextOf("GameOverCoins"));
+        Assert.Equal(10, PlayerPrefs.GetInt("currency"));
+        Assert.False(Shown("DoubleCoinButton"));
+    }
+
+    [Fact]
+    public void Job21_PauseResumeReplayAndBackToTheMenu()
+    {
+        Run("wait 0.5", "click PauseButton");
+        Assert.True(Shown("PausePanel"));
+        float x = Player.transform.position.x;
+        Run("wait 1");
+        Assert.Equal(x, Player.transform.position.x);
+        Run("click ResumeButton", "wait 0.5");
+        Assert.False(Shown("PausePanel"));
+        Assert.True(Player.transform.position.x > x + 1);
+
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Run("wait 2.6", "click SkipButton", "wait 0.2");
+        Assert.True(Shown("GameOverPanel"));
+        Run("click ReplayButton");
+        Assert.Equal("Game", Scene());
+        Assert.Equal(0, Score());
+        Assert.False(Shown("GameOverPanel"));
+        Run("click PauseButton", "click PauseMenuButton");
+        Assert.Equal("Menu", Scene());
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job22_SlowMotionPowerUpSlowsTimeForFiveSeconds()
+    {
+        SlowMotionPowerUp powerUp = Next<SlowMotionPowerUp>();
+        Vector3 spot = powerUp.transform.position;
+        PlacePlayer(spot.x, spot.y);
+        Player._rb.gravityScale = 0;
+        Run("wait 0.05");
+        Assert.True(Shown("SlowMotionButton"));
+        Assert.False(powerUp.gameObject.activeSelf);
+
+        string log = Run("click SlowMotionButton");
+        Assert.Contains("sound slowMotionSfx", log);
+        Assert.Equal(0.7f, Time.timeScale);
+        Assert.Equal(10, Player.postProcessingProfiler.bloom.settings.bloom.intensity);
+        Run("wait 1.1");
+        Assert.Equal("4", TextOf("SlowMotionCounter"));
+        for (int i = 0; i < 8; i++)
+        {
+            PlacePlayer(spot.x, spot.y);
+            Run("wait 0.5");
+        }
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(1, Player.postProcessingProfiler.bloom.settings.bloom.intensity);
+        Assert.False(Shown("SlowMotionButton"));
+        Assert.False(GameManager.instance.isGameOver());
+    }
+
+    [Fact]
+    public void Job23_MagnetPullsNearbyCoinsUntilItEnds()
+    {
+        AssimilatePowerUp magnet = Next<AssimilatePowerUp>();
+        Vector3 spot = magnet.transform.position;
+        PlacePlayer(spot.x, spot.y);
+        Player._rb.gravityScale = 0;
+        string log = Run("wait 0.05");
+        Assert.Contains("sound magnetSfx", log);
+        Assert.True(Player.IsAssimilatePowerUp());
+        Assert.True(Player.wave1.enabled);
+        for (int i = 0; i < 4; i++)
+        {
+            PlacePlayer(spot.x, spot.y);
+            Run("wait 0.25");
+        }
+        Assert.Equal(3, PlayerPrefs.GetInt("currency"));
+        Assert.True(magnet.transform.parent.GetChild(4).gameObject.activeSelf);
+        for (int i = 0; i < 18; i++)
+        {
+            PlacePlayer(spot.x, spot.y);
+            Run("wait 0.5");
+        }
+        Assert.False(Player.IsAssimilatePowerUp());
+        Assert.False(Player.wave1.enabled);
+    }
 }
