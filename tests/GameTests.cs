@@ -5,21 +5,6 @@ using Xunit;
 
 public class GameTests : GameTest
 {
-    static Ring TargetOf(Ring ring)
-    {
-        return ring.currentColorState == Player.currentColorState ? ring : ring.brotherRing;
-    }
-
-    /// <summary>
-    /// Drops the player through the ring of its colour from above.
-    /// </summary>
-    protected void FallThrough(Ring ring)
-    {
-        Vector3 p = ring.transform.position;
-        PlacePlayer(p.x - 1, p.y + 1);
-        Run("wait 0.8");
-    }
-
     [Fact]
     public void Job9_FlightFlapsMovesWrapsBurstsAndCameraFollows()
     {

@@ -23,6 +23,14 @@ public abstract class HostTest : IDisposable
         Host.Start(prefs, 7);
     }
 
+    /// <summary>
+    /// Ends the program and starts it again on the same PlayerPrefs file.
+    /// </summary>
+    protected void Relaunch()
+    {
+        Host.Start(prefs, 7);
+    }
+
     public void Dispose()
     {
         Console.SetOut(console);
@@ -34,43 +42,23 @@ public abstract class HostTest : IDisposable
     /// </summary>
     protected string Run(params string[] commands)
     {
-        int start = output.GetStringBuilder().Length;
-        foreach (string command in commands)
+        return Printed(() =>
         {
-            Host.Run(command);
-        }
+            foreach (string command in commands)
+            {
+                Host.Run(command);
+            }
+        });
+    }
+
+    /// <summary>
+    /// What the game printed while the action ran.
+    /// </summary>
+    protected string Printed(Action action)
+    {
+        int start = output.GetStringBuilder().Length;
+        action();
         return output.ToString().Substring(start);
-    }
-
-    protected static GameObject Find(string name)
-    {
-        return GameObject.Find(name);
-    }
-
-    protected static string TextOf(string name)
-    {
-        return Find(name).GetComponent<Text>().text;
-    }
-
-    protected static bool Shown(string name)
-    {
-        return Find(name) != null;
-    }
-
-    protected static string Scene()
-    {
-        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-    }
-}
-
-/// <summary>
-/// Starts the endless game from the menu; a test may place the player to reach an obstacle.
-/// </summary>
-public abstract class GameTest : HostTest
-{
-    protected GameTest()
-    {
-        Run("click PlayButton");
     }
 
     protected static PlayerController Player
@@ -109,4 +97,52 @@ public abstract class GameTest : HostTest
     {
         return GameManager.instance.GetScore();
     }
+
+    protected static Ring TargetOf(Ring ring)
+    {
+        return ring.currentColorState == Player.currentColorState ? ring : ring.brotherRing;
+    }
+
+    /// <summary>
+    /// Drops the player through the ring from above.
+    /// </summary>
+    protected void FallThrough(Ring ring)
+    {
+        Vector3 p = ring.transform.position;
+        PlacePlayer(p.x - 1, p.y + 1);
+        Run("wait 0.8");
+    }
+
+    protected static GameObject Find(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    protected static string TextOf(string name)
+    {
+        return Find(name).GetComponent<Text>().text;
+    }
+
+    protected static bool Shown(string name)
+    {
+        return Find(name) != null;
+    }
+
+    protected static string Scene()
+    {
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+    }
+}
+
+/// <summary>
+/// Starts the endless game from the menu; a test may place the player to reach an obstacle.
+/// </summary>
+public abstract class GameTest : HostTest
+{
+    protected GameTest()
+    {
+        Run("click PlayButton");
+    }
+
+
 }
