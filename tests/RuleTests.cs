@@ -1,0 +1,293 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The rules, branches and error paths of the endless game that the jobs rest on.
+/// </summary>
+public class GameRuleTests : GameTest
+{
+    void EndsTheRun(bool ended)
+    {
+        Assert.Equal(ended, GameManager.instance.isGameOver());
+    }
+
+    [Theory]
+    [InlineData("FromBelow")]
+    [InlineData("WrongColour")]
+    [InlineData("MissedPair")]
+    public void RingFailuresEndTheRun(string failure)
+    {
+        Ring target = TargetOf(Next<UpDownTrigger>().GetComponentInParent<Ring>());
+        Vector3 p = target.transform.position;
+        if (failure == "FromBelow")
+        {
+            PlacePlayer(p.x - 0.5f, p.y - 1.2f);
+            Player._rb.velocity = new Vector2(0, 5);
+            Player._rb.gravityScale = 0;
+            Run("wait 0.3");
+        }
+        else if (failure == "WrongColour")
+        {
+            FallThrough(target.brotherRing);
+        }
+        else
+        {
+            PlacePlayer(p.x - 0.5f, 0);
+            Player._rb.gravityScale = 0;
+            Run("wait 1");
+        }
+        EndsTheRun(true);
+        Assert.Equal(0, Score());
+    }
+
+    [Fact]
+    public void TouchingTheRimStopsTheBirdAndResetsTheCombo()
+    {
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal("X2", TextOf("Multiplier"));
+        Ring target = TargetOf(Next<Ring>());
+        Vector3 rim = target.transform.position + new Vector3(1, 0, 0);
+        PlacePlayer(rim.x - 0.6f, rim.y + 0.2f);
+        Player._rb.gravityScale = 0;
+        Run("wait 0.3");
+        Assert.False(Player.move);
+        Assert.False(Shown("CircleMultiplier"));
+        Assert.False(Shown("Smoke"));
+        Player._rb.gravityScale = 1;
+        FallThrough(target);
+        Assert.Equal(3, Score());
+        Assert.True(Player.move);
+        Assert.False(Shown("CircleMultiplier"));
+    }
+
+    [Fact]
+    public void AnEasyRingScoresOnlyWhenLeftOnTheOtherSide()
+    {
+        UpDownTriggerEasy easy = Next<UpDownTriggerEasy>();
+        Ring ring = TargetOf(easy.GetComponentInParent<Ring>());
+        Vector3 p = ring.transform.position;
+        PlacePlayer(p.x - 0.8f, p.y + 0.5f);
+        Player._rb.gravityScale = 0;
+        Player._rb.velocity = new Vector2(0, 3);
+        Run("wait 0.3");
+        Assert.Equal(0, Score());
+        Player._rb.gravityScale = 1;
+        FallThrough(ring);
+        Assert.Equal(2, Score());
+    }
+
+    [Theory]
+    [InlineData("FourColorLine")]
+    [InlineData("FourCircle")]
+    [InlineData("FourCirclePassed")]
+    [InlineData("SlideRing")]
+    [InlineData("SlideRingPassed")]
+    public void WrongColourOrPassingByEndsTheRun(string obstacle)
+    {
+        Player._rb.gravityScale = 0;
+        if (obstacle == "FourColorLine")
+        {
+            FourColorLine line = Next<FourColorLine>();
+            Run("wait 0.05");
+            GameObject segment = line.colorObjects.First(s => s.GetComponent<FourColorLineCollision>().currentColorState != Player.currentColorState);
+            PlacePlayer(line.transform.position.x - 1, segment.transform.position.y);
+        }
+        else if (obstacle.StartsWith("FourCircle"))
+        {
+            FourCircle circle = Next<FourCircle>();
+            Run("wait 0.05");
+            GameObject element = circle.elements.First(e => e.GetComponent<FourCircleCollision>().currentColorState != Player.currentColorState);
+            Vector3 p = obstacle == "FourCircle" ? element.transform.position : circle.transform.position + new Vector3(3.4f, 4, 0);
+            PlacePlayer(p.x, p.y);
+        }
+        else
+        {
+            SlideRing ring = Next<SlideRing>();
+            if (obstacle == "SlideRing")
+            {
+                ring.ChangeColorState(((int)Player.currentColorState + 1) % 4);
+            }
+            PlacePlayer(ring.transform.position.x - 5, ring.transform.position.y + (obstacle == "SlideRing" ? 0 : 3));
+        }
+        Run("wait 1");
+        EndsTheRun(true);
+        Assert.Equal(0, Score());
+    }
+
+    [Fact]
+    public void SpeedRisesOnceEachPastFortyEightyAndOneTwenty()
+    {
+        float speed = Player.GetMovementSpeed();
+        while (Score() <= 40)
+        {
+            Assert.Equal(speed, Player.GetMovementSpeed(), 3);
+            FallThrough(TargetOf(Next<Ring>()));
+        }
+        Assert.Equal(speed + 0.1f, Player.GetMovementSpeed(), 3);
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal(speed + 0.1f, Player.GetMovementSpeed(), 3);
+    }
+
+    [Fact]
+    public void MovingRingsAndColourLinesMove()
+    {
+        Ring ring = null;
+        while (ring == null)
+        {
+            Ring next = Next<Ring>();
+            ring = next.movesOnAxis ? next : next.brotherRing.movesOnAxis ? next.brotherRing : null;
+            if (ring == null)
+            {
+                PlacePlayer(next.transform.position.x + 4.5f, 0);
+                Run("wait 0.05");
+            }
+        }
+        Assert.True(ring.lineRenderer.enabled);
+        float y = ring.transform.position.y;
+        Run("wait 0.5");
+        Assert.NotEqual(y, ring.transform.position.y);
+        Assert.InRange(ring.transform.position.y, System.Math.Min(ring.startPoint.y, ring.endPoint.y), System.Math.Max(ring.startPoint.y, ring.endPoint.y));
+    }
+
+    [Fact]
+    public void AScoreEqualToTheBestIsNoRecord()
+    {
+        PlayerPrefs.SetInt("Highscore", 2);
+        FallThrough(TargetOf(Next<Ring>()));
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Run("wait 2.6", "click SkipButton", "wait 2.2");
+        Assert.Equal("2", TextOf("GameOverBest"));
+        Assert.False(MainGameManager.instance.GetNewHighScoreHome());
+        Assert.DoesNotContain("sound record", Run("click GameOverMenuButton"));
+    }
+
+    [Fact]
+    public void WithoutAdsTheReviveIsFreeAndNoDoubleCoinIsOffered()
+    {
+        Advertisement.ready = false;
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Assert.DoesNotContain("ad ", Run("click ReviveButton"));
+        Assert.True(Shown("ContinuePanel"));
+        Run("click ContinueButton");
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Run("wait 1.1");
+        Assert.True(Shown("GameOverPanel"));
+        Assert.False(Shown("DoubleCoinButton"));
+    }
+
+    [Fact]
+    public void ASkippedReviveAdSkipsToTheGameOverPanel()
+    {
+        Advertisement.result = ShowResult.Skipped;
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Run("click ReviveButton", "wait 0.2");
+        Assert.False(Shown("ContinuePanel"));
+        Assert.True(Shown("GameOverPanel"));
+        Assert.False(GameManager.instance.IsAlreadyRevived());
+    }
+
+    [Fact]
+    public void MutedSoundPlaysNothingInTheGame()
+    {
+        Run("click PauseButton", "click PauseMenuButton", "click SettingsButton", "click SoundButton", "click CloseSettingsButton", "click PlayButton");
+        string log = Run("tap", "wait 0.3");
+        log += Printed(() => FallThrough(TargetOf(Next<Ring>())));
+        Assert.Equal(2, Score());
+        Assert.DoesNotContain("sound", log);
+    }
+}
+
+public class MenuRuleTests : HostTest
+{
+    [Fact]
+    public void ProgressStringsAreExtendedWhenTheListsGrow()
+    {
+        PlayerPrefs.SetString("unlockedSkins", "11");
+        PlayerPrefs.SetString("unlockedLevels", "11");
+        PlayerPrefs.SetString("doneLevels", "1");
+        Relaunch();
+        Assert.Equal("110", PlayerPrefs.GetString("unlockedSkins"));
+        Assert.Equal("110000", PlayerPrefs.GetString("unlockedLevels"));
+        Assert.Equal("100000", PlayerPrefs.GetString("doneLevels"));
+        Assert.True(MainGameManager.instance.IsSkinUnlocked(1));
+    }
+
+    [Fact]
+    public void TheAdOfferMovesOnlyWhenTheLevelBeforeIsDone()
+    {
+        PlayerPrefs.SetString("unlockedLevels", "110000");
+        PlayerPrefs.SetString("doneLevels", "010000");
+        PlayerPrefs.SetInt("levelIdAd", 3);
+        Relaunch();
+        Run("click LevelsButton");
+        Assert.True(Find("3").transform.GetChild(3).gameObject.activeSelf);
+        Assert.True(Find("2").transform.GetChild(2).gameObject.activeSelf);
+        Assert.Equal(3, PlayerPrefs.GetInt("levelIdAd"));
+        Assert.Equal("110000", PlayerPrefs.GetString("unlockedLevels"));
+    }
+}
+
+public class LevelRuleTests : HostTest
+{
+    static LevelsPlayer LevelPlayer
+    {
+        get { return Find("Player").GetComponent<LevelsPlayer>(); }
+    }
+
+    void Open(int level)
+    {
+        PlayerPrefs.SetString("unlockedLevels", "111111");
+        Relaunch();
+        Run("click LevelsButton", "click " + level, "click OkButton");
+    }
+
+    void Drop(Levels_Ring ring, float dx, float dy)
+    {
+        Vector3 p = ring.transform.position;
+        LevelPlayer.transform.position = new Vector3(p.x + dx, p.y + dy, 0);
+        LevelPlayer._rb.velocity = Vector2.zero;
+    }
+
+    Levels_Ring First()
+    {
+        Levels_Ring ring = Levels_ColorManager.instance.linearListOfGameElements[0].GetComponent<Levels_Ring>();
+        return ring.currentColorState == LevelPlayer.currentColorState ? ring : ring.brotherRing;
+    }
+
+    [Theory]
+    [InlineData(2, false)]
+    [InlineData(3, true)]
+    public void WhereTheTargetNeedsCombosARingPassedWithoutOneEndsTheRun(int level, bool ends)
+    {
+        Open(level);
+        Advertisement.ready = false;
+        Drop(First(), 0.55f, 0.5f);
+        Run("wait 0.8");
+        Assert.Equal(ends, Levels_GameManager.instance.isGameOver());
+        Assert.Equal(ends ? 0 : 1, Levels_GameManager.instance.GetScore());
+    }
+
+    [Theory]
+    [InlineData(false, ShowResult.Finished)]
+    [InlineData(true, ShowResult.Skipped)]
+    public void ARevivesIsOfferedOnlyWhileAnAdIsReadyAndASkippedAdSkips(bool ready, ShowResult result)
+    {
+        Open(0);
+        Advertisement.ready = ready;
+        Advertisement.result = result;
+        Levels_Ring ring = First().brotherRing;
+        Drop(ring, -1, 1);
+        Run("wait 0.8");
+        Assert.Equal(ready, Shown("ReviveSlider"));
+        if (ready)
+        {
+            Run("click ReviveButton");
+        }
+        Run("wait 1.1");
+        Assert.True(Shown("GameOverPanel"));
+        Assert.False(Shown("DoubleCoinButton") && !ready);
+    }
+}
