@@ -156,7 +156,7 @@ namespace UnityEngine
             foreach (Call call in invokes.Where(i => i.at <= Time.time).ToList())
             {
                 invokes.Remove(call);
-                if (!call.owner.destroyed)
+                if (!call.owner.destroyed && call.owner.gameObject.activeInHierarchy)
                 {
                     Send(call.owner, call.method);
                 }
@@ -527,7 +527,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {

@@ -130,8 +130,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public override string name { get { return owner.name; } set { owner.name = value; } }
+        public string tag { get { return owner.tag; } }
+        public override string name { get { return owner.name; } }
 
         public bool CompareTag(string tag) { return owner.tag == tag; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
@@ -268,8 +268,6 @@ namespace UnityEngine
             get { return parent is null ? localRotation : Quaternion.Euler(localRotation.eulerAngles + new Vector3(0, 0, parent.rotation.eulerAngles.z)); }
             set { localRotation = parent is null ? value : Quaternion.Euler(value.eulerAngles - new Vector3(0, 0, parent.rotation.eulerAngles.z)); }
         }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
