@@ -252,12 +252,11 @@ public static class Scenes
         return wing;
     }
 
-    static GameObject Player(out Rigidbody2D body)
+    static GameObject Player()
     {
         GameObject player = Node("Player", null, -3, 0);
         player.tag = "Player";
-        body = player.AddComponent<Rigidbody2D>();
-        body.freezeRotation = true;
+        player.AddComponent<Rigidbody2D>().freezeRotation = true;
         player.AddComponent<Animator>();
         Circle(player, 0.3f);
         return player;
@@ -317,8 +316,7 @@ public static class Scenes
         slowButton.AddComponent<Image>();
         Text slowCounter = Label("SlowMotionCounter", slowButton.transform, "5");
 
-        Rigidbody2D body;
-        GameObject player = Player(out body);
+        GameObject player = Player();
         PlayerController pl = player.AddComponent<PlayerController>();
         slowButton.AddComponent<Button>().onClick.AddListener(pl.EnableSlowMotionPowerUp);
         pl.jumpValue = 5;
@@ -717,8 +715,7 @@ public static class Scenes
         Click("ReviveButton", gm.reviveSlider.transform, gm.ReviveButtonPressed);
         Click("SkipButton", gm.reviveSlider.transform, gm.SkipReviveButtonPressed);
 
-        Rigidbody2D body;
-        GameObject player = Player(out body);
+        GameObject player = Player();
         LevelsPlayer pl = player.AddComponent<LevelsPlayer>();
         pl.jumpValue = 5;
         pl.burstMagnitude = 300;
@@ -737,8 +734,7 @@ public static class Scenes
         skin.wingB = pl.wing2;
         skin.defaulWings = Blank("DefaultWings");
 
-        MainCamera().gameObject.AddComponent<Levels_CameraFollow>();
-        Levels_CameraFollow follow = Camera.main.GetComponent<Levels_CameraFollow>();
+        Levels_CameraFollow follow = MainCamera().gameObject.AddComponent<Levels_CameraFollow>();
         follow.shakeAmt = 0.1f;
         follow.lengthShake = 0.3f;
 

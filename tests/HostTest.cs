@@ -98,6 +98,11 @@ public abstract class HostTest : IDisposable
         return GameManager.instance.GetScore();
     }
 
+    protected static LevelsPlayer LevelPlayer
+    {
+        get { return Find("Player").GetComponent<LevelsPlayer>(); }
+    }
+
     protected static Ring TargetOf(Ring ring)
     {
         return ring.currentColorState == Player.currentColorState ? ring : ring.brotherRing;

@@ -6,11 +6,6 @@ using Xunit;
 
 public class LevelTests : HostTest
 {
-    static LevelsPlayer LevelPlayer
-    {
-        get { return Find("Player").GetComponent<LevelsPlayer>(); }
-    }
-
     static Levels_Ring[] Rings
     {
         get { return Levels_ColorManager.instance.linearListOfGameElements.Select(g => g.GetComponent<Levels_Ring>()).ToArray(); }

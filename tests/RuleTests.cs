@@ -232,11 +232,6 @@ public class MenuRuleTests : HostTest
 
 public class LevelRuleTests : HostTest
 {
-    static LevelsPlayer LevelPlayer
-    {
-        get { return Find("Player").GetComponent<LevelsPlayer>(); }
-    }
-
     void Open(int level)
     {
         PlayerPrefs.SetString("unlockedLevels", "111111");
