@@ -409,18 +409,40 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A flat ring the player falls through: solid rims left and right, and the trigger children
-    /// that tell an entry from above.
+    /// The parts a ring of either mode shares: its track line (hidden), solid rims left and right,
+    /// and its top and bottom sprites.
+    /// </summary>
+    static void Hoop(GameObject go, out SpriteRenderer top, out SpriteRenderer bottom)
+    {
+        go.AddComponent<LineRenderer>().enabled = false;
+        Circle(go, 0.15f).offset = new Vector2(-1, 0);
+        Circle(go, 0.15f).offset = new Vector2(1, 0);
+        top = Art(Node("Top", go.transform, 0, 0.1f), 2);
+        bottom = Art(Node("Bottom", go.transform, 0, -0.1f), 2);
+    }
+
+    /// <summary>
+    /// The upper trigger marks an entry from above; the lower one, tagged DownTrigger, scores.
+    /// </summary>
+    static void UpDownTriggers<T>(Transform ring) where T : Component
+    {
+        GameObject up = Node("UpTrigger", ring, 0, 0.35f);
+        Trigger(Box(up, 1.6f, 0.5f));
+        up.AddComponent<T>();
+        GameObject down = Node("DownTrigger", ring, 0, -0.35f);
+        down.tag = "DownTrigger";
+        Trigger(Box(down, 1.6f, 0.5f));
+        down.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// A flat ring the player falls through; the easy one has a single trigger.
     /// </summary>
     static GameObject RingPrefab(bool easy)
     {
         GameObject go = Node(easy ? "EasyRing" : "Ring");
         Ring ring = go.AddComponent<Ring>();
-        go.AddComponent<LineRenderer>();
-        Circle(go, 0.15f).offset = new Vector2(-1, 0);
-        Circle(go, 0.15f).offset = new Vector2(1, 0);
-        ring.topSpriteRenderer = Art(Node("Top", go.transform, 0, 0.1f), 2);
-        ring.bottomSpriteRenderer = Art(Node("Bottom", go.transform, 0, -0.1f), 2);
+        Hoop(go, out ring.topSpriteRenderer, out ring.bottomSpriteRenderer);
         ring.particleEffects = new[] { Particles("PointParticles", go.transform, false).gameObject, Particles("PointSparks", go.transform, false).gameObject, Particles("CleanPassParticles", go.transform, false).gameObject };
         ring.upArrows = Arrows("UpArrows", go.transform, 0.5f);
         ring.downArrows = Arrows("DownArrows", go.transform, -2f);
@@ -432,13 +454,7 @@ public static class Scenes
         }
         else
         {
-            GameObject up = Node("UpTrigger", go.transform, 0, 0.35f);
-            Trigger(Box(up, 1.6f, 0.5f));
-            up.AddComponent<UpDownTrigger>();
-            GameObject down = Node("DownTrigger", go.transform, 0, -0.35f);
-            down.tag = "DownTrigger";
-            Trigger(Box(down, 1.6f, 0.5f));
-            down.AddComponent<UpDownTrigger>();
+            UpDownTriggers<UpDownTrigger>(go.transform);
         }
         return Prefab(go);
     }
@@ -635,20 +651,10 @@ public static class Scenes
         GameObject go = Node(name, null, x, y);
         go.tag = "Ring";
         Levels_Ring ring = go.AddComponent<Levels_Ring>();
-        go.AddComponent<LineRenderer>().enabled = false;
-        Circle(go, 0.15f).offset = new Vector2(-1, 0);
-        Circle(go, 0.15f).offset = new Vector2(1, 0);
-        ring.topSpriteRenderer = Art(Node("Top", go.transform, 0, 0.1f), 2);
-        ring.bottomSpriteRenderer = Art(Node("Bottom", go.transform, 0, -0.1f), 2);
+        Hoop(go, out ring.topSpriteRenderer, out ring.bottomSpriteRenderer);
         ring.particleEffects = new[] { Particles("PointParticles", go.transform, false).gameObject, Particles("CleanPassParticles", go.transform, false).gameObject };
         ring.currentColorState = (Colors)color;
-        GameObject up = Node("UpTrigger", go.transform, 0, 0.35f);
-        Trigger(Box(up, 1.6f, 0.5f));
-        up.AddComponent<Levels_UpDownTrigger>();
-        GameObject down = Node("DownTrigger", go.transform, 0, -0.35f);
-        down.tag = "DownTrigger";
-        Trigger(Box(down, 1.6f, 0.5f));
-        down.AddComponent<Levels_UpDownTrigger>();
+        UpDownTriggers<Levels_UpDownTrigger>(go.transform);
         return ring;
     }
 

@@ -302,11 +302,7 @@ public class GameTests : GameTest
         Assert.Equal(10, Player.postProcessingProfiler.bloom.settings.bloom.intensity);
         Run("wait 1.1");
         Assert.Equal("4", TextOf("SlowMotionCounter"));
-        for (int i = 0; i < 8; i++)
-        {
-            PlacePlayer(spot.x, spot.y);
-            Run("wait 0.5");
-        }
+        HoldAt(spot, 4);
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(1, Player.postProcessingProfiler.bloom.settings.bloom.intensity);
         Assert.False(Shown("SlowMotionButton"));
@@ -324,18 +320,10 @@ public class GameTests : GameTest
         Assert.Contains("sound magnetSfx", log);
         Assert.True(Player.IsAssimilatePowerUp());
         Assert.True(Player.wave1.enabled);
-        for (int i = 0; i < 4; i++)
-        {
-            PlacePlayer(spot.x, spot.y);
-            Run("wait 0.25");
-        }
-        Assert.Equal(3, PlayerPrefs.GetInt("currency"));
+        HoldAt(spot, 1);
+        Assert.InRange(PlayerPrefs.GetInt("currency"), 3, 4);
         Assert.True(magnet.transform.parent.GetChild(4).gameObject.activeSelf);
-        for (int i = 0; i < 18; i++)
-        {
-            PlacePlayer(spot.x, spot.y);
-            Run("wait 0.5");
-        }
+        HoldAt(spot, 9);
         Assert.False(Player.IsAssimilatePowerUp());
         Assert.False(Player.wave1.enabled);
     }

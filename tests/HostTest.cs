@@ -93,6 +93,18 @@ public abstract class HostTest : IDisposable
         throw new InvalidOperationException("No " + typeof(T).Name + " spawned");
     }
 
+    /// <summary>
+    /// Keeps the player at one spot for the given seconds, clear of the obstacles ahead.
+    /// </summary>
+    protected void HoldAt(Vector3 spot, float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.5f)
+        {
+            PlacePlayer(spot.x, spot.y);
+            Run("wait 0.5");
+        }
+    }
+
     protected static int Score()
     {
         return GameManager.instance.GetScore();
