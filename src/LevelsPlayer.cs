@@ -197,8 +197,7 @@ public class LevelsPlayer : MonoBehaviour
 
     public void ChangeState()
     {
-        // Picks a colour from 0 to 2 that always differs from the current one. With state 3 the
-        // result is in 0–2, and colour 3 is never chosen again.
+        // Picks a colour from 0 to 3 that always differs from the current one.
         int newState = Random.Range(0, 4);
 
         switch ((int)currentColorState)
@@ -211,9 +210,9 @@ public class LevelsPlayer : MonoBehaviour
                 break;
             default:
                 float rndfirst = Random.Range(0f, 1f);
-                // For state 1 this gives case1 = 0 and case2 = 2, each with a 50% chance.
+                // For state 1 this gives case1 = 0 or case2 = 2 or 3, each side with a 50% chance.
                 int case1 = Random.Range(0, (int)currentColorState);
-                int case2 = Random.Range((int)currentColorState + 1, 3);
+                int case2 = Random.Range((int)currentColorState + 1, 4);
                 if (rndfirst < 0.5f)
                     newState = case1;
                 else

@@ -120,9 +120,7 @@ public class Levels_ColorManager : MonoBehaviour
                 {
                     float randomFloat = UnityEngine.Random.Range(0f, 1f);
                     int colorFromLeft = UnityEngine.Random.Range(0, idx);
-                    // Random.Range's upper bound is exclusive, so the right side can yield only
-                    // idx+1 up to 2.
-                    int colorFromRight = UnityEngine.Random.Range(idx+1, 3);
+                    int colorFromRight = UnityEngine.Random.Range(idx+1, 4);
                     if(randomFloat < 0.5f)
                     {
                         col = colorFromLeft;
@@ -155,7 +153,7 @@ public class Levels_ColorManager : MonoBehaviour
                 {
                     float randomFloat = UnityEngine.Random.Range(0f, 1f);
                     int colorFromLeft = UnityEngine.Random.Range(0, idx);
-                    int colorFromRight = UnityEngine.Random.Range(idx + 1, 3);
+                    int colorFromRight = UnityEngine.Random.Range(idx + 1, 4);
                     if (randomFloat < 0.5f)
                     {
                         col = colorFromLeft;

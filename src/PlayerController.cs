@@ -303,9 +303,9 @@ public class PlayerController : MonoBehaviour
         {
             float probabilityForLowerBound = Random.Range(0f, 1f);
             // For current 1 or 2, the lower pick lies in [0, current) and the upper in [current+1,
-            // 3), with equal odds; index 3 is never reached from 1 or 2.
+            // 4), with equal odds.
             int lowerBound = Random.Range(0, current);
-            int upperBound = Random.Range(current + 1, 3);
+            int upperBound = Random.Range(current + 1, 4);
             if (probabilityForLowerBound < 0.5f)
             {
                 newState = lowerBound;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -250,6 +252,41 @@ public class LevelRuleTests : HostTest
     {
         Levels_Ring ring = Levels_ColorManager.instance.linearListOfGameElements[0].GetComponent<Levels_Ring>();
         return ring.currentColorState == LevelPlayer.currentColorState ? ring : ring.brotherRing;
+    }
+
+    /// <summary>
+    /// Each (before, after) pair that 300 colour changes gave, in order.
+    /// </summary>
+    static (int, int)[] Changes(Func<int> before, Func<int, int> change)
+    {
+        HashSet<(int, int)> seen = new HashSet<(int, int)>();
+        for (int i = 0; i < 300; i++)
+        {
+            int from = before();
+            seen.Add((from, change(from)));
+        }
+        return seen.OrderBy(p => p).ToArray();
+    }
+
+    [Fact]
+    public void EachColourChangeGivesEveryOtherColourAndNeverTheSame()
+    {
+        (int, int)[] all = (from a in Enumerable.Range(0, 4) from b in Enumerable.Range(0, 4) where a != b select (a, b)).ToArray();
+        Run("click PlayButton");
+        Assert.Equal(all, Changes(() => (int)Player.currentColorState, from => { Player.ChangeState(); return (int)Player.currentColorState; }));
+
+        Open(0);
+        Assert.Equal(all, Changes(() => (int)LevelPlayer.currentColorState, from => { LevelPlayer.ChangeState(); return (int)LevelPlayer.currentColorState; }));
+        Levels_Ring ring = First();
+        Levels_ColorManager.instance.linearListOfGameElements = Enumerable.Repeat(ring.gameObject, 600).ToArray();
+        int next = 0;
+        Assert.Equal(all, Changes(() => next++ % 4, from =>
+        {
+            ring.ChangeColorState(from);
+            ring.brotherRing.ChangeColorState(from);
+            Levels_ColorManager.instance.AdjustNextElementColor(from);
+            return (int)(ring.currentColorState == (Colors)from ? ring.brotherRing : ring).currentColorState;
+        }));
     }
 
     [Theory]
