@@ -367,7 +367,7 @@ public static class Scenes
         spawner.firstObstacleDistance = 8;
         spawner.spacing = 12;
         spawner.distanceAhead = 30;
-        spawner.recycleDistanceBehind = 4;
+        spawner.recycleDistanceBehind = 5;
         spawner.ringHeight = 2;
         spawner.movingChance = 0.3f;
         spawner.ringMoveLength = 1.5f;

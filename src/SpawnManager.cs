@@ -242,6 +242,12 @@ public class SpawnManager : MonoBehaviour
             {
                 ColorRingPair(ring);
                 recoloured.Add(ring);
+                // The first pair's arrows stay on the ring of the player's colour.
+                if (ring.upArrows.activeSelf || ring.brotherRing.upArrows.activeSelf)
+                {
+                    ring.upArrows.SetActive(ring.currentColorState == _pl.currentColorState);
+                    ring.brotherRing.upArrows.SetActive(ring.brotherRing.currentColorState == _pl.currentColorState);
+                }
             }
 
             SlideRing slideRing = go.GetComponent<SlideRing>();

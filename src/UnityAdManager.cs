@@ -99,7 +99,8 @@ public class UnityAdManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlocks the offered level and draws the selector again; LevelSelector moves the offer on.
+    /// Unlocks the offered level and draws the selector again; LevelSelector moves the offer on once
+    /// the level before it is done.
     /// </summary>
     void HandleUnlockLevelResult(ShowResult result)
     {

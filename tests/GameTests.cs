@@ -51,10 +51,14 @@ public class GameTests : GameTest
         Assert.True(spawner.lastDequeuedObject.transform.position.x >= x + 30 - 12);
 
         Ring first = Next<Ring>();
-        Ring target = TargetOf(first);
         Assert.NotEqual(first.currentColorState, first.brotherRing.currentColorState);
-        Assert.True(target.upArrows.activeSelf);
-        Assert.False(target.brotherRing.upArrows.activeSelf);
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.True(TargetOf(first).upArrows.activeSelf);
+            Assert.False(TargetOf(first).brotherRing.upArrows.activeSelf);
+            Player.ChangeState();
+        }
+        Ring target = TargetOf(first);
 
         FallThrough(target);
         Assert.Equal(2, Score());
@@ -64,15 +68,15 @@ public class GameTests : GameTest
         }
 
         Run("wait 0.5");
-        Assert.False(first.gameObject.activeSelf);
-        for (int i = 0; i < 10 && !first.gameObject.activeSelf; i++)
+        Assert.False(target.gameObject.activeSelf);
+        for (int i = 0; i < 10 && !target.gameObject.activeSelf; i++)
         {
             Next<CoinGroup>();
             PlacePlayer(spawner.lastDequeuedObject.transform.position.x - 5, 0);
             Run("wait 0.05");
         }
-        Assert.True(first.gameObject.activeSelf);
-        Assert.False(first.gotPoint);
+        Assert.True(target.gameObject.activeSelf);
+        Assert.False(target.gotPoint);
     }
 
     [Fact]
@@ -150,6 +154,21 @@ public class GameTests : GameTest
         Assert.Equal(1, Score());
         Assert.Equal(10, PlayerPrefs.GetInt("currency"));
         Assert.False(GameManager.instance.isGameOver());
+
+        SlideRing again = null;
+        for (int i = 0; i < 20 && again != ring; i++)
+        {
+            again = Next<SlideRing>();
+            PlacePlayer(again.transform.position.x + (again == ring ? -5 : 6), 0);
+            Run("wait 0.05");
+        }
+        Assert.Equal(ring, again);
+        Player.ChangeState();
+        Assert.Equal(Player.currentColorState, ring.currentColorState);
+        PlacePlayer(ring.transform.position.x - 5, ring.transform.position.y + 3);
+        Player._rb.gravityScale = 0;
+        Run("wait 1");
+        Assert.True(GameManager.instance.isGameOver());
     }
 
     [Fact]
@@ -289,7 +308,8 @@ public class GameTests : GameTest
     public void Job22_SlowMotionPowerUpSlowsTimeForFiveSeconds()
     {
         SlowMotionPowerUp powerUp = Next<SlowMotionPowerUp>();
-        Vector3 spot = powerUp.transform.position;
+        // Just past the power-up, so the four circle 5 behind it, flown past, is taken back.
+        Vector3 spot = powerUp.transform.position + new Vector3(0.2f, 0, 0);
         PlacePlayer(spot.x, spot.y);
         Player._rb.gravityScale = 0;
         Run("wait 0.05");
