@@ -34,7 +34,7 @@ public static class Host
             UnityEngine.Random.InitState(seed.Value);
         }
         Scenes.Register();
-        Physics2D.IgnoreLayerCollision(0, 9, true);
+        Physics2D.IgnoreLayerCollision(0, 9);
         SceneManager.LoadScene("Menu");
         Engine.Frame(FrameLength);
     }
@@ -49,7 +49,7 @@ public static class Host
             Engine.PressMouse();
             Engine.Frame(FrameLength);
         }
-        else if (command == "key" && Enum.TryParse(argument, true, out KeyCode key) && key != KeyCode.None)
+        else if (command == "key" && Enum.TryParse(argument, true, out KeyCode key))
         {
             Engine.PressKey(key);
             Engine.Frame(FrameLength);
@@ -58,7 +58,7 @@ public static class Host
         {
             GameObject go = GameObject.Find(argument);
             Button button = go == null ? null : go.GetComponent<Button>();
-            if (button == null || !button.enabled)
+            if (button == null)
             {
                 Console.WriteLine("no button " + argument);
                 return;

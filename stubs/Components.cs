@@ -42,7 +42,7 @@ namespace UnityEngine
         public Sprite(string name, float width, float height)
         {
             this.name = name;
-            bounds = new Bounds(Vector3.zero, new Vector3(width, height));
+            bounds = new Bounds(new Vector3(width, height));
         }
     }
 

@@ -185,7 +185,7 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb)
         {
-            return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy && !mb.gameObject.asset;
+            return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
         }
 
         static void SendAll(string message)
@@ -327,14 +327,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object o)
-        {
-            if (o is Component c && c.gameObject.asset || o is GameObject go && go.asset)
-            {
-                return;
-            }
-            doomed.Add(o);
-        }
+        internal static void Destroy(Object o) { doomed.Add(o); }
 
         static void DestroyNow(GameObject root, bool disable)
         {

@@ -148,8 +148,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -303,7 +301,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { Console.WriteLine("open " + url); }
     }
 
-    public enum KeyCode { None, Space, A }
+    public enum KeyCode { Space, A }
 
     public static class Input
     {

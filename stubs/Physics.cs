@@ -37,7 +37,7 @@ namespace UnityEngine
         internal Vector3 Scale { get { Vector3 s = transform.lossyScale; return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), 1); } }
         internal virtual Vector3 Extents { get { return Vector3.zero; } }
 
-        public Bounds bounds { get { return new Bounds(Center, Extents * 2); } }
+        public Bounds bounds { get { return new Bounds(Extents * 2); } }
     }
 
     public class CircleCollider2D : Collider2D
@@ -65,18 +65,10 @@ namespace UnityEngine
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignore)
-            {
-                ignoredLayers.Add((layer1, layer2));
-                ignoredLayers.Add((layer2, layer1));
-            }
-            else
-            {
-                ignoredLayers.Remove((layer1, layer2));
-                ignoredLayers.Remove((layer2, layer1));
-            }
+            ignoredLayers.Add((layer1, layer2));
+            ignoredLayers.Add((layer2, layer1));
         }
 
         internal static void Reset()

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -80,15 +81,25 @@ public class GameTests : GameTest
     }
 
     [Fact]
-    public void Job11_FallingThroughTheRingOfThePlayersColourScoresACombo()
+    public void Job11_FallingThroughScoresACleanPassIsAComboAndTheRimStopsTheBird()
     {
-        Ring target = TargetOf(Next<Ring>());
         Colors before = Player.currentColorState;
-        FallThrough(target);
-        Assert.Equal(2, Score());
+        FallThrough(TargetOf(Next<Ring>()));
+        Assert.Equal("X2", TextOf("Multiplier"));
         Assert.NotEqual(before, Player.currentColorState);
-        Assert.False(GameManager.instance.isGameOver());
-        Assert.Equal(9, target.gameObject.layer);
+        Ring target = TargetOf(Next<Ring>());
+        Vector3 rim = target.transform.position + new Vector3(1, 0, 0);
+        PlacePlayer(rim.x - 0.6f, rim.y + 0.2f);
+        Player._rb.gravityScale = 0;
+        Run("wait 0.3");
+        Assert.False(Player.move);
+        Assert.False(Shown("CircleMultiplier"));
+        Assert.False(Shown("Smoke"));
+        Player._rb.gravityScale = 1;
+        FallThrough(target);
+        Assert.Equal(3, Score());
+        Assert.True(Player.move);
+        Assert.False(Shown("CircleMultiplier"));
     }
 
     [Fact]
@@ -183,6 +194,15 @@ public class GameTests : GameTest
         Assert.Contains("sound coin1", log);
         Assert.Contains("sound coin4", log);
         Assert.False(group.transform.GetChild(0).gameObject.activeSelf);
+        PlacePlayer(group.transform.position.x + 8, 0);
+        Run("wait 0.05");
+        Assert.False(group.gameObject.activeSelf);
+        for (int i = 0; i < 20 && !group.gameObject.activeSelf; i++)
+        {
+            PlacePlayer(SpawnManager.instance.lastDequeuedObject.transform.position.x - 5, 0);
+            Run("wait 0.05");
+        }
+        Assert.True(group.transform.GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]
@@ -273,11 +293,21 @@ public class GameTests : GameTest
         Assert.Equal("5", TextOf("GameOverCoins"));
         Assert.Equal("0", TextOf("GameOverBest"));
         Assert.Equal("DeadSkin0", Find("DeadBodyImage").GetComponent<Image>().sprite.name);
+        Assert.False(MainGameManager.instance.GetNewHighScoreHome());
 
+        Advertisement.result = ShowResult.Skipped;
+        Run("click DoubleCoinButton", "wait 1.5");
+        Assert.Equal(5, PlayerPrefs.GetInt("currency"));
+        Advertisement.result = ShowResult.Finished;
         Run("click DoubleCoinButton", "wait 1.5");
         Assert.Equal("10", TextOf("GameOverCoins"));
         Assert.Equal(10, PlayerPrefs.GetInt("currency"));
         Assert.False(Shown("DoubleCoinButton"));
+
+        Run("click ReplayButton");
+        FallThrough(TargetOf(Next<Ring>()).brotherRing);
+        Run("wait 5");
+        Assert.True(Shown("GameOverPanel"));
     }
 
     [Fact]

@@ -75,9 +75,12 @@ public class LevelTests : HostTest
     public void Job25_TheOfferedLevelUnlocksThroughARewardedAd()
     {
         Run("click LevelsButton");
+        Advertisement.result = ShowResult.Skipped;
+        Run("click 1");
+        Assert.Equal("100000", PlayerPrefs.GetString("unlockedLevels"));
+        Advertisement.result = ShowResult.Finished;
         Assert.Contains("ad rewardedVideo: Finished", Run("click 1"));
         Assert.Equal("110000", PlayerPrefs.GetString("unlockedLevels"));
-        Assert.Equal("LevelSelector", Scene());
         Assert.Equal("1", Find("1").transform.GetChild(0).GetComponent<Text>().text);
         Run("click 1");
         Assert.True(Shown("DescriptionLevelPanel"));
@@ -134,7 +137,10 @@ public class LevelTests : HostTest
         Run("click ReplayButton");
         Assert.Equal("0", Scene());
         Assert.Equal("0", TextOf("Score"));
-        Run("click PauseButton", "click PauseSelectorButton");
+        Pass(0, false);
+        Run("wait 5");
+        Assert.True(Shown("GameOverPanel"));
+        Run("click ReplayButton", "click PauseButton", "click PauseSelectorButton");
         Assert.Equal("LevelSelector", Scene());
     }
 

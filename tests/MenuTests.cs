@@ -20,6 +20,12 @@ public class MenuTests : HostTest
         Assert.Equal("0", TextOf("Currency"));
         Assert.Equal("Skin0", Find("Body").GetComponent<Image>().sprite.name);
         Assert.True(Find("Music").GetComponent<AudioSource>().isPlaying);
+
+        PlayerPrefs.SetInt("Highscore", 7);
+        PlayerPrefs.SetInt("currency", 12);
+        Relaunch();
+        Assert.Equal("Highscore: 7", TextOf("Highscore"));
+        Assert.Equal("12", TextOf("Currency"));
     }
 
     [Fact]

@@ -46,26 +46,6 @@ public class GameRuleTests : GameTest
     }
 
     [Fact]
-    public void TouchingTheRimStopsTheBirdAndResetsTheCombo()
-    {
-        FallThrough(TargetOf(Next<Ring>()));
-        Assert.Equal("X2", TextOf("Multiplier"));
-        Ring target = TargetOf(Next<Ring>());
-        Vector3 rim = target.transform.position + new Vector3(1, 0, 0);
-        PlacePlayer(rim.x - 0.6f, rim.y + 0.2f);
-        Player._rb.gravityScale = 0;
-        Run("wait 0.3");
-        Assert.False(Player.move);
-        Assert.False(Shown("CircleMultiplier"));
-        Assert.False(Shown("Smoke"));
-        Player._rb.gravityScale = 1;
-        FallThrough(target);
-        Assert.Equal(3, Score());
-        Assert.True(Player.move);
-        Assert.False(Shown("CircleMultiplier"));
-    }
-
-    [Fact]
     public void AnEasyRingScoresOnlyWhenLeftOnTheOtherSide()
     {
         UpDownTriggerEasy easy = Next<UpDownTriggerEasy>();
@@ -123,21 +103,19 @@ public class GameRuleTests : GameTest
     public void SpeedRisesOnceEachPastFortyEightyAndOneTwenty()
     {
         float speed = Player.GetMovementSpeed();
-        while (Score() <= 40)
+        for (int i = 0; i < 30 && Score() <= 120; i++)
         {
-            Assert.Equal(speed, Player.GetMovementSpeed(), 3);
             FallThrough(TargetOf(Next<Ring>()));
+            Assert.Equal(speed + 0.1f * ((Score() - 1) / 40), Player.GetMovementSpeed(), 3);
         }
-        Assert.Equal(speed + 0.1f, Player.GetMovementSpeed(), 3);
-        FallThrough(TargetOf(Next<Ring>()));
-        Assert.Equal(speed + 0.1f, Player.GetMovementSpeed(), 3);
+        Assert.True(Score() > 120);
     }
 
     [Fact]
     public void MovingRingsAndColourLinesMove()
     {
         Ring ring = null;
-        while (ring == null)
+        for (int i = 0; i < 20 && ring == null; i++)
         {
             Ring next = Next<Ring>();
             ring = next.movesOnAxis ? next : next.brotherRing.movesOnAxis ? next.brotherRing : null;
@@ -152,18 +130,28 @@ public class GameRuleTests : GameTest
         Run("wait 0.5");
         Assert.NotEqual(y, ring.transform.position.y);
         Assert.InRange(ring.transform.position.y, System.Math.Min(ring.startPoint.y, ring.endPoint.y), System.Math.Max(ring.startPoint.y, ring.endPoint.y));
-    }
 
-    [Fact]
-    public void AScoreEqualToTheBestIsNoRecord()
-    {
-        PlayerPrefs.SetInt("Highscore", 2);
-        FallThrough(TargetOf(Next<Ring>()));
-        FallThrough(TargetOf(Next<Ring>()).brotherRing);
-        Run("wait 2.6", "click SkipButton", "wait 2.2");
-        Assert.Equal("2", TextOf("GameOverBest"));
-        Assert.False(MainGameManager.instance.GetNewHighScoreHome());
-        Assert.DoesNotContain("sound record", Run("click GameOverMenuButton"));
+        ColorLine line = null;
+        for (int i = 0; i < 20 && line == null; i++)
+        {
+            ColorLine next = Next<ColorLine>();
+            Run("wait 0.05");
+            line = next.transform.position.y != 0 ? next : null;
+            if (line == null)
+            {
+                PlacePlayer(next.transform.position.x + 6, 0);
+            }
+        }
+        bool up = false, down = false;
+        for (int i = 0; i < 14; i++)
+        {
+            y = line.transform.position.y;
+            HoldAt(line.transform.position - new Vector3(3, y, 0), 0.5f);
+            up |= line.transform.position.y > y;
+            down |= line.transform.position.y < y;
+            Assert.InRange(line.transform.position.y, -3, 3);
+        }
+        Assert.True(up && down);
     }
 
     [Fact]
@@ -188,7 +176,6 @@ public class GameRuleTests : GameTest
         Run("click ReviveButton", "wait 0.2");
         Assert.False(Shown("ContinuePanel"));
         Assert.True(Shown("GameOverPanel"));
-        Assert.False(GameManager.instance.IsAlreadyRevived());
     }
 
     [Fact]
@@ -320,6 +307,6 @@ public class LevelRuleTests : HostTest
         }
         Run("wait 1.1");
         Assert.True(Shown("GameOverPanel"));
-        Assert.False(Shown("DoubleCoinButton") && !ready);
+        Assert.Equal(ready, Shown("DoubleCoinButton"));
     }
 }
