@@ -34,6 +34,12 @@ public class Levels_ColorManager : MonoBehaviour
 
     public void AdjustNextElementColor(int colorState)
     {
+        // Non-ring elements are passed over, as the score computation does.
+        while (elemIndex < linearListOfGameElements.Length && !linearListOfGameElements[elemIndex].CompareTag("Ring"))
+        {
+            elemIndex++;
+        }
+
         // Once every element has been recoloured, further calls do nothing.
         if (elemIndex < linearListOfGameElements.Length)
         {
@@ -51,8 +57,6 @@ public class Levels_ColorManager : MonoBehaviour
                     r.ChangeColorState(colorState);
                 }
 
-                // Advances only on rings, so a non-ring element at elemIndex stops all further
-                // recolouring.
                 elemIndex++;
             }
         }

@@ -54,7 +54,7 @@ public class WormPlanet : MonoBehaviour, ISpawnable
 
         //reset grenade launcher & planet skin color & scale
         grenadeLauncher.ResetWeapon();
-        this.transform.localScale = Vector3.one;
+        this.transform.localScale = _initialScale;
         wormMoveUp.SetRandomSkinColor();
         SetRandomPlanetSkinColor();
     }

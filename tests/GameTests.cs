@@ -208,6 +208,8 @@ public class GameTests : GameTest
     [Fact]
     public void Job17_WormLauncherFiresAndAGrenadeHitEndsTheRun()
     {
+        GameObject sized = Object.FindObjectsOfType<Pool>().First(p => p.prefab.GetComponent<WormPlanet>() != null).pool.Peek();
+        sized.transform.localScale = new Vector3(1.5f, 1.5f, 1);
         WormPlanet planet = Next<WormPlanet>();
         Vector3 launcher = planet.grenadeLauncher.transform.position;
         PlacePlayer(launcher.x - 7, launcher.y);
@@ -218,6 +220,17 @@ public class GameTests : GameTest
         Run("wait 1");
         Assert.True(GameManager.instance.isGameOver());
         Assert.True(planet.grenadeLauncher.projectile.explosion_PS.isPlaying);
+
+        bool used = false, passed = false;
+        for (int i = 0; i < 200 && !(passed && sized.activeSelf); i++)
+        {
+            used |= sized.activeSelf;
+            passed |= used && !sized.activeSelf;
+            PlacePlayer(SpawnManager.instance.lastDequeuedObject.transform.position.x - 5, 0);
+            Run("wait 0.05");
+        }
+        Assert.True(passed && sized.activeSelf);
+        Assert.Equal(1.5f, sized.transform.localScale.x);
     }
 
     [Fact]

@@ -8,7 +8,7 @@ public class LevelTests : HostTest
 {
     static Levels_Ring[] Rings
     {
-        get { return Levels_ColorManager.instance.linearListOfGameElements.Select(g => g.GetComponent<Levels_Ring>()).ToArray(); }
+        get { return Levels_ColorManager.instance.linearListOfGameElements.Where(g => g.CompareTag("Ring")).Select(g => g.GetComponent<Levels_Ring>()).ToArray(); }
     }
 
     void Open(int level)
@@ -99,6 +99,9 @@ public class LevelTests : HostTest
         Assert.NotEqual(moving.y, Rings[1].transform.position.y);
         Camera camera = Camera.main;
         float offset = camera.transform.position.x - LevelPlayer.transform.position.x;
+        GameObject[] elements = Levels_ColorManager.instance.linearListOfGameElements;
+        Levels_ColorManager.instance.linearListOfGameElements = new[] { elements[0], Find("Coin0"), elements[1], elements[2] };
+        Rings[1].ChangeColorState((int)LevelPlayer.currentColorState);
 
         Pass(0);
         Assert.Equal("2", TextOf("Score"));
