@@ -111,7 +111,7 @@ public class GameManager : MonoBehaviour
             Music.instance.PlayExplosion(_pl.transform.position);
             gameOver = true;
             // Freezes gameplay while the revive offer is shown; the revive coroutines advance by
-            // frame count, so they still run.
+            // unscaled time, so they still run.
             Time.timeScale = 0;
 
             if (!alreadyRevived)
@@ -140,9 +140,8 @@ public class GameManager : MonoBehaviour
         reviveLoadProgress = 0;
         while (reviveLoadProgress < time)
         {
-            // Adds the fixed step once per frame rather than real elapsed time, so the countdown
-            // speed depends on frame rate; Time.deltaTime would be 0 here.
-            reviveLoadProgress += Time.fixedDeltaTime;
+            // Adds the real time of each frame; Time.deltaTime would be 0 here.
+            reviveLoadProgress += Time.unscaledDeltaTime;
             reviveSlider.value = reviveLoadProgress / time;
             // With time 5, the label shows 5, 4, 3, 2, 1 as progress crosses each whole second.
             reviveCounter.text = ((int)time - Mathf.Floor(reviveLoadProgress)).ToString();
@@ -155,7 +154,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the skip button after the given number of fixed steps, counted the same way as the
+    /// Shows the skip button after the given number of seconds, counted the same way as the
     /// revive countdown.
     /// </summary>
     public IEnumerator ShowSkipReviveButton(float time)
@@ -163,7 +162,7 @@ public class GameManager : MonoBehaviour
         float currentTime = 0;
         while (currentTime < time)
         {
-            currentTime += Time.fixedDeltaTime;
+            currentTime += Time.unscaledDeltaTime;
             yield return null;
         }
         reviveSkip.SetActive(true);
@@ -415,7 +414,7 @@ public class GameManager : MonoBehaviour
         float progress = 0;
         while (progress < time)
         {
-            progress += Time.fixedDeltaTime;
+            progress += Time.unscaledDeltaTime;
             float percent = Mathf.Clamp01(progress / time);
             field.text = ((int)(initialValue + percent * (endValue - initialValue))).ToString();
             yield return null;

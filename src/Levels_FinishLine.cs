@@ -80,7 +80,7 @@ public class Levels_FinishLine : MonoBehaviour
         float ratio = cameraScreenBottomToTopDistance / startLineDefaultHeight;
 
         tempPos = transform.localScale;
-        tempPos.y = ratio;
+        tempPos.y *= ratio;
         transform.localScale = tempPos;
     }
 
@@ -136,9 +136,9 @@ public class Levels_FinishLine : MonoBehaviour
 
         while (progress < time)
         {
-            // Steps by fixedDeltaTime instead of deltaTime, so the count keeps going while
-            // timeScale is 0 and its length depends on the frame rate.
-            progress += Time.fixedDeltaTime;
+            // Steps by unscaledDeltaTime instead of deltaTime, so the count keeps going while
+            // timeScale is 0.
+            progress += Time.unscaledDeltaTime;
 
             float percent = Mathf.Clamp01(progress / time);
 

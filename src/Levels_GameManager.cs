@@ -132,7 +132,7 @@ public class Levels_GameManager : MonoBehaviour
             gameOver = true;
 
             // The revive countdown runs while time is frozen because ReviveLoader advances by
-            // fixedDeltaTime per frame, not by scaled time.
+            // unscaled time, not by scaled time.
             Time.timeScale = 0;
 
             if (Advertisement.IsReady() && !alreadyRevived)
@@ -157,7 +157,7 @@ public class Levels_GameManager : MonoBehaviour
 
         while (reviveLoadProgress < time)
         {
-            reviveLoadProgress += Time.fixedDeltaTime;
+            reviveLoadProgress += Time.unscaledDeltaTime;
             reviveSlider.value = reviveLoadProgress / time;
             // Counts down the whole seconds left: after 1.3 s of a 5 s wait it shows 4.
             reviveCounter.text = (int)(time - Mathf.Floor(reviveLoadProgress)) + "";
@@ -391,7 +391,7 @@ public class Levels_GameManager : MonoBehaviour
 
         while (progress < time)
         {
-            progress += Time.fixedDeltaTime;
+            progress += Time.unscaledDeltaTime;
 
             float percent = Mathf.Clamp01(progress / time);
 

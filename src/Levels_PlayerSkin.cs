@@ -26,9 +26,10 @@ public class Levels_PlayerSkin : MonoBehaviour
     public void UpdatePlayerSkin()
     {
 
-        // The saved index must be within MainGameManager's skin list; 0 is used when nothing is
-        // saved.
-        Skin s = MainGameManager.instance.skins[PlayerPrefs.GetInt("selectedSkin", 0)];
+        // 0 is used when nothing is saved, or, as in GetCompleteSkinImage, when the saved index is
+        // past MainGameManager's skin list.
+        int skinId = PlayerPrefs.GetInt("selectedSkin", 0);
+        Skin s = MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
 
         GameObject plg = GameObject.FindWithTag("Player");
         LevelsPlayer _plLevels = plg.GetComponent<LevelsPlayer>();

@@ -160,6 +160,7 @@ public class PlayerController : MonoBehaviour
             }
             if (Input.GetKeyDown(KeyCode.A))
             {
+                CancelInvoke("SetBurstFalse");
                 burst = true;
             }
             Vector2 v = _rb.velocity;
@@ -257,7 +258,7 @@ public class PlayerController : MonoBehaviour
             {
                 _rb.AddForce(Vector3.right * burstMagnitude);
                 // Invoke is queued on every physics step while burst is true; the first one clears
-                // the flag and later ones do nothing.
+                // the flag, and a new burst cancels the ones left over.
                 Invoke("SetBurstFalse", 0.3f);
             }
         }

@@ -22,8 +22,9 @@ public class PlayerSkin : MonoBehaviour
     }
     public void UpdatePlayerSkin()
     {
-        // Defaults to skin 0 when nothing is saved; a saved index outside the skins list throws.
-        Skin newSkin = (Skin) MainGameManager.instance.skins[PlayerPrefs.GetInt("selectedSkin", 0)];
+        // Defaults to skin 0 when nothing is saved or the saved index is past the skins list.
+        int skinId = PlayerPrefs.GetInt("selectedSkin", 0);
+        Skin newSkin = (Skin) MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
 
         GameObject m_player = GameObject.FindWithTag("Player");
         PlayerController _player = m_player.GetComponent<PlayerController>();

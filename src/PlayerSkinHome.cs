@@ -20,7 +20,8 @@ public class PlayerSkinHome : MonoBehaviour
     }
     public void UpdatePlayerSkin()
     {
-        Skin newSkin = (Skin) MainGameManager.instance.skins[PlayerPrefs.GetInt("selectedSkin", 0)];
+        int skinId = PlayerPrefs.GetInt("selectedSkin", 0);
+        Skin newSkin = (Skin) MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
         if (homepage)
         {
             completeBody.sprite = newSkin.complete;

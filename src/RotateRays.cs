@@ -50,7 +50,7 @@ public class RotateRays : MonoBehaviour
             colorChangePercent = 0;
             startTime = 0;
         }
-        startTime += Time.fixedDeltaTime;
+        startTime += Time.deltaTime;
         colorChangePercent = Mathf.Clamp01(startTime / duration);
         this.rays.color = Color.Lerp(startColor, endColor, colorChangePercent);
     }

@@ -273,7 +273,7 @@ public class UIManager : MonoBehaviour {
         while (progress < time)
         {
             //Increasing the value
-            progress += Time.fixedDeltaTime;
+            progress += Time.unscaledDeltaTime;
             float percent = Mathf.Clamp01(progress / time);
             field.text = "Highscore: " + ((int)(initialValue + percent * (endValue - initialValue))).ToString();
             yield return null;

@@ -6,7 +6,7 @@ public class Wings : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        initialWingsRotation = transform.rotation;
+        initialWingsRotation = transform.localRotation;
     }
 
     // Update is called once per frame
@@ -25,8 +25,6 @@ public class Wings : MonoBehaviour
     }
     public void ResetWings()
     {
-        // The saved rotation is world space but is restored as local, which only matches while the
-        // parent is unrotated.
         transform.localRotation = initialWingsRotation;
     }
 }

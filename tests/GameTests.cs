@@ -283,7 +283,7 @@ public class GameTests : GameTest
         Assert.True(Shown("RevivePanel"));
         Assert.Equal(0, Time.timeScale);
         Assert.False(Shown("SkipButton"));
-        Run("wait 2.6");
+        Run("wait 3");
         Assert.True(Shown("SkipButton"));
         Assert.Equal("2", TextOf("ReviveCounter"));
 
@@ -336,7 +336,7 @@ public class GameTests : GameTest
         Assert.True(Player.transform.position.x > x + 1);
 
         FallThrough(TargetOf(Next<Ring>()).brotherRing);
-        Run("wait 2.6", "click SkipButton", "wait 0.2");
+        Run("wait 3", "click SkipButton", "wait 0.2");
         Assert.True(Shown("GameOverPanel"));
         Run("click ReplayButton");
         Assert.Equal("Game", Scene());

@@ -34,7 +34,7 @@ public class MenuTests : HostTest
         Run("click PlayButton");
         FallThrough(TargetOf(Next<Ring>()));
         FallThrough(TargetOf(Next<Ring>()).brotherRing);
-        Run("wait 2.6", "click SkipButton", "wait 0.2");
+        Run("wait 3", "click SkipButton", "wait 0.2");
         Assert.Equal(2, PlayerPrefs.GetInt("Highscore"));
         string log = Run("click GameOverMenuButton");
         Assert.Contains("sound record", log);
@@ -180,7 +180,7 @@ public class MenuTests : HostTest
         Assert.Equal("Skin1", Find("Body").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("Wings1", Find("WingFront").GetComponent<SpriteRenderer>().sprite.name);
         FallThrough(TargetOf(Next<Ring>()).brotherRing);
-        Run("wait 2.6", "click SkipButton", "wait 0.2");
+        Run("wait 3", "click SkipButton", "wait 0.2");
         Assert.Equal("DeadSkin1", Find("DeadBodyImage").GetComponent<Image>().sprite.name);
         Run("click GameOverMenuButton", "click LevelsButton", "click 0", "click OkButton");
         Assert.Equal("Skin1", Find("Body").GetComponent<SpriteRenderer>().sprite.name);
