@@ -135,8 +135,7 @@ public class ColorLine : MonoBehaviour, ISpawnable
         _targetPoint = _maxPoint;
         // Starts at a random height going up; the duration is scaled so speed matches a full
         // sweep. For example, starting halfway gives 0.5 × 5 = 2.5 seconds.
-        float initial = Random.Range(_minPoint, _maxPoint);
-        _startPoint = initial;
+        _startPoint = Random.Range(_minPoint, _maxPoint);
         _duration = (Mathf.Abs(_startPoint - _maxPoint) / Mathf.Abs(_minPoint - _maxPoint)) * 5f;
         _journey = 0f;
         _moving = true;

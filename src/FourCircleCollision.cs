@@ -66,10 +66,9 @@ public class FourCircleCollision : MonoBehaviour
         }
     }
 
-    public void ChangeState(int i)
+    public void ChangeState(int state)
     {
-        Colors c = (Colors)i;
-        currentColorState = c;
+        currentColorState = (Colors)state;
     }
 
     private IEnumerator CallWithDelay(GameObject go, int id, float delayTime)

@@ -58,9 +58,8 @@ public class FourColorLineCollision : MonoBehaviour
         }
     }
 
-    public void ChangeState(int i)
+    public void ChangeState(int state)
     {
-        Colors c = (Colors)i;
-        currentColorState = c;
+        currentColorState = (Colors)state;
     }
 }

@@ -39,7 +39,7 @@ public class GrenadeLauncher : MonoBehaviour
         {
             //calculate the angle from RL to player 
             Vector3 rotation = Vector3.forward * Mathf.Atan2((transform.position.x - _pl.transform.position.x), _pl.transform.position.y - transform.position.y)
-                * (180f / Mathf.PI);
+                * Mathf.Rad2Deg;
             if (isDownWorm)
             {
                 //account for inverted down worm rotation

@@ -190,9 +190,7 @@ public class Levels_Ring : MonoBehaviour
             moveJourney += Time.deltaTime;
             // Lerps over moveDuration (2 s), then swaps the ends so the ring moves back and forth.
             float percent = Mathf.Clamp01(moveJourney / moveDuration);
-            Vector2 pos = transform.position;
-            pos = Vector2.Lerp(startPoint, endPoint, percent);
-            transform.position = pos;
+            transform.position = Vector2.Lerp(startPoint, endPoint, percent);
         }
         else
         {

@@ -24,7 +24,7 @@ public class PlayerSkin : MonoBehaviour
     {
         // Defaults to skin 0 when nothing is saved or the saved index is past the skins list.
         int skinId = PlayerPrefs.GetInt("selectedSkin", 0);
-        Skin newSkin = (Skin) MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
+        Skin newSkin = MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
 
         GameObject m_player = GameObject.FindWithTag("Player");
         PlayerController _player = m_player.GetComponent<PlayerController>();

@@ -21,7 +21,7 @@ public class PlayerSkinHome : MonoBehaviour
     public void UpdatePlayerSkin()
     {
         int skinId = PlayerPrefs.GetInt("selectedSkin", 0);
-        Skin newSkin = (Skin) MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
+        Skin newSkin = MainGameManager.instance.skins[skinId < MainGameManager.instance.skins.Length ? skinId : 0];
         if (homepage)
         {
             completeBody.sprite = newSkin.complete;

@@ -198,9 +198,7 @@ public class Ring : MonoBehaviour, ISpawnable
             moveJourney += Time.deltaTime;
 
             float percent = Mathf.Clamp01(moveJourney / moveDuration);
-            Vector2 pos = transform.position;
-            pos = Vector2.Lerp(startPoint, endPoint, percent);
-            transform.position = pos;
+            transform.position = Vector2.Lerp(startPoint, endPoint, percent);
         }
         else
         {
