@@ -15,8 +15,8 @@ public class CoinGroup : MonoBehaviour, ISpawnable
     {
         _initialScale = transform.localScale;
 
-        GameObject go = GameObject.FindWithTag("Player");
-        _pl = go.GetComponent<PlayerController>();
+        GameObject player = GameObject.FindWithTag("Player");
+        _pl = player.GetComponent<PlayerController>();
 
         if (_pl == null)
         {

@@ -33,23 +33,23 @@ public class ColorLine : MonoBehaviour, ISpawnable
 
     void Start()
     {
-        GameObject go = GameObject.FindWithTag("Player");
-        _pl = go.GetComponent<PlayerController>();
+        GameObject player = GameObject.FindWithTag("Player");
+        _pl = player.GetComponent<PlayerController>();
 
         if (_pl == null)
         {
             Debug.LogError("No player found!");
         }
 
-        GameObject go2 = GameObject.FindWithTag("Managers");
-        _gm = go2.GetComponent<GameManager>();
+        GameObject managers = GameObject.FindWithTag("Managers");
+        _gm = managers.GetComponent<GameManager>();
 
         if (_gm == null)
         {
             Debug.LogError("No GameManager found!");
         }
 
-        _sm = go2.GetComponent<SpawnManager>();
+        _sm = managers.GetComponent<SpawnManager>();
 
         if (_sm == null)
         {
@@ -143,9 +143,9 @@ public class ColorLine : MonoBehaviour, ISpawnable
 
     public void ChangeLineSize(float height)
     {
-        Vector3 initial = transform.localScale;
-        initial.y = height;
-        transform.localScale = initial;
+        Vector3 scale = transform.localScale;
+        scale.y = height;
+        transform.localScale = scale;
     }
 
     void OnTriggerExit2D(Collider2D collision)

@@ -14,16 +14,16 @@ public class FourCircleCollision : MonoBehaviour
 
     void Start()
     {
-        GameObject go = GameObject.FindWithTag("Player");
-        _pl = go.GetComponent<PlayerController>();
+        GameObject player = GameObject.FindWithTag("Player");
+        _pl = player.GetComponent<PlayerController>();
 
         if (_pl == null)
         {
             Debug.LogError("No player found!");
         }
 
-        GameObject go2 = GameObject.FindWithTag("Managers");
-        _sm = go2.GetComponent<SpawnManager>();
+        GameObject managers = GameObject.FindWithTag("Managers");
+        _sm = managers.GetComponent<SpawnManager>();
 
         if (_sm == null)
         {

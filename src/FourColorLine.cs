@@ -72,10 +72,10 @@ public class FourColorLine : MonoBehaviour, ISpawnable
         float length = Mathf.Abs(downPointY) * 2;
         Vector3 size = length / 4f * Vector3.up;
 
-        float pixels = line.bounds.size.y * transform.localScale.y;
+        float lineHeight = line.bounds.size.y * transform.localScale.y;
         // Y scale that makes the sprite exactly one quarter tall: the target height divided by the
         // sprite height at the parent's scale.
-        float s = size.y / pixels;
+        float s = size.y / lineHeight;
 
         int n = colorObjects.Length;
 
@@ -87,9 +87,9 @@ public class FourColorLine : MonoBehaviour, ISpawnable
                 pos.y = downPointY + size.y / 2f;
                 colorObjects[i].transform.position = pos;
 
-                pos = colorObjects[i].transform.localScale;
-                pos.y = s;
-                colorObjects[i].transform.localScale = pos;
+                Vector3 scale = colorObjects[i].transform.localScale;
+                scale.y = s;
+                colorObjects[i].transform.localScale = scale;
             }
             else
             {
@@ -99,9 +99,9 @@ public class FourColorLine : MonoBehaviour, ISpawnable
                 pos.y = colorObjects[i+1].transform.position.y + size.y;
                 colorObjects[i].transform.position = pos;
 
-                pos = colorObjects[i].transform.localScale;
-                pos.y = s;
-                colorObjects[i].transform.localScale = pos;
+                Vector3 scale = colorObjects[i].transform.localScale;
+                scale.y = s;
+                colorObjects[i].transform.localScale = scale;
             }
         }
     }

@@ -53,8 +53,8 @@ public class LevelsPlayer : MonoBehaviour
         if (_rb == null)
             Debug.LogError("Error: No Rigidbody Found!");
 
-        var tmp = GameObject.FindGameObjectWithTag("Managers");
-        _gmLevels = tmp.GetComponent<Levels_GameManager>();
+        var managers = GameObject.FindGameObjectWithTag("Managers");
+        _gmLevels = managers.GetComponent<Levels_GameManager>();
 
         if (_gmLevels == null)
             Debug.LogError("Error: No GameManager Found!");
@@ -69,18 +69,18 @@ public class LevelsPlayer : MonoBehaviour
         if (_circleCollider2D == null)
             Debug.LogError("Error: No CircleCollider2D Found!");
 
-        var wingsTmp = GameObject.FindGameObjectsWithTag("Wings");
+        var wings = GameObject.FindGameObjectsWithTag("Wings");
 
         // Exactly two objects tagged "Wings" are expected; fewer than two throws on the indexing
         // below, more only logs.
-        if (wingsTmp.Length > 2)
+        if (wings.Length > 2)
         {
             Debug.LogError("More than 2 wings found!");
         }
 
         _wings = new Wings[2];
-        _wings[0] = wingsTmp[0].GetComponent<Wings>();
-        _wings[1] = wingsTmp[1].GetComponent<Wings>();
+        _wings[0] = wings[0].GetComponent<Wings>();
+        _wings[1] = wings[1].GetComponent<Wings>();
 
         if (_wings == null)
         {
@@ -209,24 +209,25 @@ public class LevelsPlayer : MonoBehaviour
                 newState = Random.Range(0, 3);
                 break;
             default:
-                float rndfirst = Random.Range(0f, 1f);
-                // For state 1 this gives case1 = 0 or case2 = 2 or 3, each side with a 50% chance.
-                int case1 = Random.Range(0, (int)currentColorState);
-                int case2 = Random.Range((int)currentColorState + 1, 4);
-                if (rndfirst < 0.5f)
-                    newState = case1;
+                float probabilityForLowerBound = Random.Range(0f, 1f);
+                // For state 1 this gives lowerBound = 0 or upperBound = 2 or 3, each side with a
+                // 50% chance.
+                int lowerBound = Random.Range(0, (int)currentColorState);
+                int upperBound = Random.Range((int)currentColorState + 1, 4);
+                if (probabilityForLowerBound < 0.5f)
+                    newState = lowerBound;
                 else
-                    newState = case2;
+                    newState = upperBound;
                 break;
                 
         }
 
-        currentColorState = ((Colors)newState);
+        currentColorState = (Colors)newState;
         ChangeWingsColor();
         Levels_GameManager.instance.ChangeColorInfoMaterial((int)currentColorState);
 
         // Materials.instance must be set before this runs; it is assigned in Materials.Start.
-        changeColor.startColor = Materials.instance.gameMaterials[((int)currentColorState)].color;
+        changeColor.startColor = Materials.instance.gameMaterials[(int)currentColorState].color;
         changeColor.Play();
 
         Levels_ColorManager.instance.AdjustNextElementColor(newState);
@@ -236,8 +237,8 @@ public class LevelsPlayer : MonoBehaviour
     {
         int col = (int)currentColorState;
 
-        ParticleSystem.ColorOverLifetimeModule colOverLifetimie = smoke.colorOverLifetime;
-        colOverLifetimie.color = wingMaterials[col].color;
+        ParticleSystem.ColorOverLifetimeModule smokeColorOverLifetime = smoke.colorOverLifetime;
+        smokeColorOverLifetime.color = wingMaterials[col].color;
 
         wing1.material = wingMaterials[col];
         wing2.material = wingMaterials[col];

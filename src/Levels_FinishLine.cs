@@ -79,9 +79,9 @@ public class Levels_FinishLine : MonoBehaviour
         // at scale 1 on a 10-unit view gets scale 5.
         float ratio = cameraScreenBottomToTopDistance / startLineDefaultHeight;
 
-        tempPos = transform.localScale;
-        tempPos.y *= ratio;
-        transform.localScale = tempPos;
+        Vector3 scale = transform.localScale;
+        scale.y *= ratio;
+        transform.localScale = scale;
     }
 
     private void OnTriggerExit2D(Collider2D collision)

@@ -93,21 +93,21 @@ public class PlanetsBackground : MonoBehaviour
     /// </summary>
     public PlanetBasic DequeuePlanet(int idx)
     {
-        PlanetBasic go;
+        PlanetBasic planet;
         if (planetsInQueue[idx].Count <= 0)
         {
-            go = Instantiate(planets[idx]);
-            go.SetPlanetsManager(this, idx);
+            planet = Instantiate(planets[idx]);
+            planet.SetPlanetsManager(this, idx);
         }
         else
         {
-            go = planetsInQueue[idx].Dequeue();
+            planet = planetsInQueue[idx].Dequeue();
         }
         // The counter goes up here and down in EnqueuePlanet, so it only counts correctly if every
         // dequeued planet is returned exactly once.
         planetsInScene++;
-        RandomizeColor(go.planerSpriteRenderer);
-        return go;
+        RandomizeColor(planet.planerSpriteRenderer);
+        return planet;
     }
 
     public void EnqueuePlanet(int idx, PlanetBasic pl)

@@ -92,15 +92,15 @@ public class PlayerController : MonoBehaviour
         {
             Debug.LogError("Error: No CircleCollider2D Found!");
         }
-        GameObject[] wing = GameObject.FindGameObjectsWithTag("Wings");
+        GameObject[] wings = GameObject.FindGameObjectsWithTag("Wings");
         // More than two wings only logs an error; fewer than two throws on the indexing below.
-        if(wing.Length > 2)
+        if(wings.Length > 2)
         {
             Debug.LogError("More than 2 wings found!");
         }
         _wings = new Wings[2];
-        _wings[0] = wing[0].GetComponent<Wings>();
-        _wings[1] = wing[1].GetComponent<Wings>();
+        _wings[0] = wings[0].GetComponent<Wings>();
+        _wings[1] = wings[1].GetComponent<Wings>();
         // _wings was just allocated, so this check never fires.
         if (_wings == null)
         {

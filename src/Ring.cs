@@ -60,23 +60,23 @@ public class Ring : MonoBehaviour, ISpawnable
 
     void Awake()
     {
-        GameObject go = GameObject.FindWithTag("Player");
-        _pl = go.GetComponent<PlayerController>();
+        GameObject player = GameObject.FindWithTag("Player");
+        _pl = player.GetComponent<PlayerController>();
 
         if (_pl == null)
         {
             Debug.LogError("No player found!");
         }
 
-        GameObject go2 = GameObject.FindWithTag("Managers");
-        _sm = go2.GetComponent<SpawnManager>();
+        GameObject managers = GameObject.FindWithTag("Managers");
+        _sm = managers.GetComponent<SpawnManager>();
 
         if (_sm == null)
         {
             Debug.LogError("No SpawnManager found!");
         }
 
-        _gm = go2.GetComponent<GameManager>();
+        _gm = managers.GetComponent<GameManager>();
 
         if (_gm == null)
         {
@@ -249,9 +249,9 @@ public class Ring : MonoBehaviour, ISpawnable
 
     public void ChangeRingSize(float width)
     {
-        Vector3 pos = transform.localScale;
-        pos.x = width;
-        transform.localScale = pos;
+        Vector3 scale = transform.localScale;
+        scale.x = width;
+        transform.localScale = scale;
     }
 
     /// <summary>
