@@ -150,10 +150,10 @@ public class Ring : MonoBehaviour, ISpawnable
             if (i != n - 1)
             {
                 particleEffects[i].SetActive(true);
-                ParticleSystem ps1 = particleEffects[i].GetComponent<ParticleSystem>();
-                if (!ps1.isPlaying)
+                ParticleSystem ps = particleEffects[i].GetComponent<ParticleSystem>();
+                if (!ps.isPlaying)
                 {
-                    ps1.Play();
+                    ps.Play();
                 }
             }
             else
@@ -161,10 +161,10 @@ public class Ring : MonoBehaviour, ISpawnable
                 if(!touchedBad)
                 {
                     particleEffects[i].SetActive(true);
-                    ParticleSystem ps1 = particleEffects[i].GetComponent<ParticleSystem>();
-                    if (!ps1.isPlaying)
+                    ParticleSystem ps = particleEffects[i].GetComponent<ParticleSystem>();
+                    if (!ps.isPlaying)
                     {
-                        ps1.Play();
+                        ps.Play();
                     }
                 }
             }
